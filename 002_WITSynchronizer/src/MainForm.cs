@@ -67,13 +67,19 @@ namespace WITSynchronizer
         {
             TeamFoundationServer tfs = null;
             
-            // A saved address is tried once without showing the dialog and is then cleared.
-            // Because the cleared value is never saved, a failed direct connect does not loop, and
-            // the next attempt shows the dialog.
+            // A saved address is tried once without showing the dialog and is then cleared, even
+            // when the direct connect throws. Because the cleared value is never saved, a failed
+            // direct connect does not loop, and the next attempt shows the dialog.
             if(Properties.Settings.Default.TFSURL != "")
             {
-                tfs = ObraTix.TFSConnectForm.DirectTFSConnect(Properties.Settings.Default.TFSURL);
-                Properties.Settings.Default.TFSURL = "";
+                try
+                {
+                    tfs = ObraTix.TFSConnectForm.DirectTFSConnect(Properties.Settings.Default.TFSURL);
+                }
+                finally
+                {
+                    Properties.Settings.Default.TFSURL = "";
+                }
             }
             
             if (tfs == null)
@@ -109,8 +115,13 @@ namespace WITSynchronizer
 
                 this.PTP = (IProcessTemplates)this.TFS.GetService(typeof(IProcessTemplates));
 
-                // The earlier pool is replaced here without being disposed. Only the pool in use
-                // when the form closes gets disposed.
+                // The earlier pool is disposed before it is replaced, so the templates it unpacked
+                // are deleted.
+                if (this.PTPool != null)
+                {
+                    this.PTPool.Dispose();
+                }
+
                 this.PTPool = new ProcessTemplatePool(this.TFS);
 
                 this.SyncModeComboList.Enabled = true;
@@ -464,17 +475,18 @@ namespace WITSynchronizer
         /// </summary>
         private void InitUIForPTUpdate()
         {
-            // The wait cursor is never disposed in these methods, so how long it stays depends on
-            // that type.
-            ObraTix.WaitCursor waitcursor = new ObraTix.WaitCursor();
-            StatusLabel.Text = "Initialize for Process Template update";
-            this.ClearUI();
-            this.LeftComboList.Enabled = true;
-            this.LeftTreeView.CheckBoxes = false;
-            this.LeftLabel.Text = "Choose the Process Template to update";
-            this.RightLabel.Text = "Choose the Team Project to use for the update, then check the items to synchronize";
-            this.SetupComboBoxForProcessTemplate(this.LeftComboList, null);
-            StatusLabel.Text += " Done!";
+            // In these methods the using block restores the cursor once the lists are filled.
+            using (ObraTix.WaitCursor waitcursor = new ObraTix.WaitCursor())
+            {
+                StatusLabel.Text = "Initialize for Process Template update";
+                this.ClearUI();
+                this.LeftComboList.Enabled = true;
+                this.LeftTreeView.CheckBoxes = false;
+                this.LeftLabel.Text = "Choose the Process Template to update";
+                this.RightLabel.Text = "Choose the Team Project to use for the update, then check the items to synchronize";
+                this.SetupComboBoxForProcessTemplate(this.LeftComboList, null);
+                StatusLabel.Text += " Done!";
+            }
         }
 
         /// <summary>
@@ -482,15 +494,17 @@ namespace WITSynchronizer
         /// </summary>
         private void InitUIForTPUpdate()
         {
-            ObraTix.WaitCursor waitcursor = new ObraTix.WaitCursor();
-            StatusLabel.Text = "Initialize for Team Project update";
-            this.ClearUI();
-            this.LeftComboList.Enabled = true;
-            this.LeftTreeView.CheckBoxes = false;
-            this.LeftLabel.Text = "Choose the Team Project to update";
-            this.RightLabel.Text = "Choose the Process Template to use for the update, then check the items to synchronize";
-            this.SetupComboBoxForTeamProject(this.LeftComboList, null);
-            StatusLabel.Text += " Done!";
+            using (ObraTix.WaitCursor waitcursor = new ObraTix.WaitCursor())
+            {
+                StatusLabel.Text = "Initialize for Team Project update";
+                this.ClearUI();
+                this.LeftComboList.Enabled = true;
+                this.LeftTreeView.CheckBoxes = false;
+                this.LeftLabel.Text = "Choose the Team Project to update";
+                this.RightLabel.Text = "Choose the Process Template to use for the update, then check the items to synchronize";
+                this.SetupComboBoxForTeamProject(this.LeftComboList, null);
+                StatusLabel.Text += " Done!";
+            }
         }
 
         /// <summary>
@@ -498,24 +512,26 @@ namespace WITSynchronizer
         /// </summary>
         private void InitUIForMassTPUpdate()
         {
-            ObraTix.WaitCursor waitcursor = new ObraTix.WaitCursor();
-            StatusLabel.Text = "Initialize for Team Project update";
-            this.ClearUI();
-            this.LeftComboList.Enabled = false;
-            this.LeftLabel.Text = "Check the projects to update";
-            this.RightLabel.Text = "Choose the Process Template to use for the mass Update, then check the items to synchronize";
-            this.LeftTreeView.CheckBoxes = true;
-            // In mass mode the left tree lists every project as a flat, checkable node with the
-            // project image (index 3), and it has no WIT or WIQL groups.
-            this.LeftTreeView.BeginUpdate();
-            foreach (Project proj in WIS.Projects)
+            using (ObraTix.WaitCursor waitcursor = new ObraTix.WaitCursor())
             {
-                TreeNode node = this.LeftTreeView.Nodes.Add(proj.Name);
-                node.ImageIndex = node.SelectedImageIndex = 3;
+                StatusLabel.Text = "Initialize for Team Project update";
+                this.ClearUI();
+                this.LeftComboList.Enabled = false;
+                this.LeftLabel.Text = "Check the projects to update";
+                this.RightLabel.Text = "Choose the Process Template to use for the mass Update, then check the items to synchronize";
+                this.LeftTreeView.CheckBoxes = true;
+                // In mass mode the left tree lists every project as a flat, checkable node with the
+                // project image (index 3), and it has no WIT or WIQL groups.
+                this.LeftTreeView.BeginUpdate();
+                foreach (Project proj in WIS.Projects)
+                {
+                    TreeNode node = this.LeftTreeView.Nodes.Add(proj.Name);
+                    node.ImageIndex = node.SelectedImageIndex = 3;
+                }
+                this.LeftTreeView.EndUpdate();
+                this.SetupComboBoxForProcessTemplate(this.RightComboList, null);
+                StatusLabel.Text += " Done!";
             }
-            this.LeftTreeView.EndUpdate();
-            this.SetupComboBoxForProcessTemplate(this.RightComboList, null);
-            StatusLabel.Text += " Done!";
         }
 
         /// <summary>
