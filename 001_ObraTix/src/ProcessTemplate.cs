@@ -61,8 +61,8 @@ namespace ObraTix
 
         /// <summary>
         /// Extracts into a fresh random folder under the temp path and requires ProcessTemplate.xml
-        /// at its root; the folder is marked temporary before extraction so a failed unpack still
-        /// leaves it to be deleted.
+        /// at its root; a failed unpack, or an archive without that file, deletes the folder and a
+        /// downloaded archive at once, since the constructor throws and no Dispose can follow.
         /// </summary>
         private void LoadFromZip(FileInfo processtemplatezipfile)
         {
@@ -77,11 +77,15 @@ namespace ObraTix
             }
             catch (Exception e)
             {
+                Dispose();
                 throw new Exception("Couldn't unpack the Process Template", e);
             }
             FileInfo docpath = new FileInfo(Path.Combine(RootDir.FullName, @"ProcessTemplate.xml"));
             if (!docpath.Exists)
+            {
+                Dispose();
                 throw new ArgumentException("Given Archive is not a Process Template", "processtemplatezipfile");
+            }
         }
 
         /// <summary>
@@ -415,32 +419,37 @@ namespace ObraTix
             }
             ICSharpCode.SharpZipLib.Zip.FastZip fz = new ICSharpCode.SharpZipLib.Zip.FastZip();
             String zp = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            fz.CreateZip(zp, RootDir.FullName, true, "");
-            Microsoft.TeamFoundation.Server.IProcessTemplates ptsvr = (Microsoft.TeamFoundation.Server.IProcessTemplates)tfs.GetService(typeof(Microsoft.TeamFoundation.Server.IProcessTemplates));
-            // Template headers are fetched before the index lookup.
-            ptsvr.TemplateHeaders();
-            int index = ptsvr.GetTemplateIndex(Name);
-            string metadatastr = ProcessTemplateDoc.DocumentElement.SelectSingleNode(@"metadata").OuterXml;
-            // -1 means no template with this Name exists yet, so an entry is created before the
-            // archive is uploaded.
-            if (index == -1)
+            try
             {
-
-                index = ptsvr.AddTemplate(Name, Description, metadatastr, "visible");
-            }
-            else
-            {
-                if (updateexisting == false)
+                fz.CreateZip(zp, RootDir.FullName, true, "");
+                Microsoft.TeamFoundation.Server.IProcessTemplates ptsvr = (Microsoft.TeamFoundation.Server.IProcessTemplates)tfs.GetService(typeof(Microsoft.TeamFoundation.Server.IProcessTemplates));
+                // Template headers are fetched before the index lookup.
+                ptsvr.TemplateHeaders();
+                int index = ptsvr.GetTemplateIndex(Name);
+                string metadatastr = ProcessTemplateDoc.DocumentElement.SelectSingleNode(@"metadata").OuterXml;
+                // -1 means no template with this Name exists yet, so an entry is created before the
+                // archive is uploaded.
+                if (index == -1)
                 {
-                    File.Delete(zp);
-                    return false;
+
+                    index = ptsvr.AddTemplate(Name, Description, metadatastr, "visible");
                 }
+                else
+                {
+                    if (updateexisting == false)
+                    {
+                        return false;
+                    }
+                }
+                ptsvr.AddUpdateTemplate(Name, Description, metadatastr, "visible", zp);
+                return true;
             }
-            ptsvr.AddUpdateTemplate(Name, Description, metadatastr, "visible", zp);
-            // Only the temporary archive is removed here; the unpacked folder remains until
-            // Dispose.
-            File.Delete(zp);
-            return true;
+            finally
+            {
+                // Only the temporary archive is removed here, whether the server took it or not;
+                // the unpacked folder remains until Dispose.
+                File.Delete(zp);
+            }
         }
     }
 }
