@@ -84,14 +84,15 @@ namespace WITSynchronizer
             
             if (tfs == null)
             {
-                ObraTix.TFSConnectForm dlg = new ObraTix.TFSConnectForm();
-
-                if (dlg.ShowDialog() != DialogResult.OK)
+                using (ObraTix.TFSConnectForm dlg = new ObraTix.TFSConnectForm())
                 {
-                    return;
-                }
+                    if (dlg.ShowDialog() != DialogResult.OK)
+                    {
+                        return;
+                    }
 
-                tfs = dlg.TFS;
+                    tfs = dlg.TFS;
+                }
 
                 if(tfs != null)
                 {
@@ -137,24 +138,34 @@ namespace WITSynchronizer
         /// <param name="e">Not used.</param>
         private void MainMenu_Synchronize(object sender, EventArgs e)
         {
-            // The indexes follow the order of the SyncModeComboList items: 0 updates a template, 1
-            // updates a project, and 2 runs a mass update.
-            switch (this.SyncModeComboList.SelectedIndex)
+            // The window stays disabled while a sync runs, so the events that UpdateStatusText
+            // lets through can neither change the lists nor start another sync.
+            this.Enabled = false;
+            try
             {
-                case 0:
-                    this.UpdateProcessTemplate();
-                    break;
+                // The indexes follow the order of the SyncModeComboList items: 0 updates a template, 1
+                // updates a project, and 2 runs a mass update.
+                switch (this.SyncModeComboList.SelectedIndex)
+                {
+                    case 0:
+                        this.UpdateProcessTemplate();
+                        break;
 
-                case 1:
-                    this.UpdateTeamProject();
-                    break;
+                    case 1:
+                        this.UpdateTeamProject();
+                        break;
 
-                case 2:
-                    this.MassUpdateTeamProject();
-                    break;
+                    case 2:
+                        this.MassUpdateTeamProject();
+                        break;
 
-                default:
-                    break;
+                    default:
+                        break;
+                }
+            }
+            finally
+            {
+                this.Enabled = true;
             }
         }
 
@@ -165,8 +176,10 @@ namespace WITSynchronizer
         /// <param name="e">Not used.</param>
         private void DuplicateProcessTemplateMenuItem_Click(object sender, EventArgs e)
         {
-            DuplicateProcessTemplateForm dlg = new DuplicateProcessTemplateForm(this.TFS);
-            dlg.ShowDialog();
+            using (DuplicateProcessTemplateForm dlg = new DuplicateProcessTemplateForm(this.TFS))
+            {
+                dlg.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -176,8 +189,10 @@ namespace WITSynchronizer
         /// <param name="e">Not used.</param>
         private void AboutButton_Click(object sender, EventArgs e)
         {
-            AboutForm dlg = new AboutForm();
-            dlg.ShowDialog();
+            using (AboutForm dlg = new AboutForm())
+            {
+                dlg.ShowDialog();
+            }
         }
 
         /// <summary>
@@ -418,8 +433,8 @@ namespace WITSynchronizer
         private void UpdateStatusText(string text)
         {
             StatusLabel.Text = text;
-            // DoEvents lets the label repaint during long synchronous server calls. It also lets
-            // other UI events run while a sync is in progress.
+            // DoEvents lets the label repaint during long synchronous server calls. The window is
+            // disabled meanwhile, so no other UI event changes what the sync works on.
             Application.DoEvents();
         }
 
@@ -429,8 +444,10 @@ namespace WITSynchronizer
         /// <param name="ex">The ex.</param>
         public static void ShowExceptionForm(Exception ex)
         {
-            UnhandledExceptionForm dlg = new UnhandledExceptionForm(ex);
-            dlg.ShowDialog();
+            using (UnhandledExceptionForm dlg = new UnhandledExceptionForm(ex))
+            {
+                dlg.ShowDialog();
+            }
         }
 
         /// <summary>
