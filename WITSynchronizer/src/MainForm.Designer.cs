@@ -32,7 +32,7 @@ namespace WITSynchronizer
             this.toolStrip1 = new System.Windows.Forms.ToolStrip();
             this.MainMenu = new System.Windows.Forms.ToolStripDropDownButton();
             this.connectToTFSToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-            this.pipoToolStripMenuItem = new System.Windows.Forms.ToolStripSeparator();
+            this.toolStripSeparator3 = new System.Windows.Forms.ToolStripSeparator();
             this.FilterSimilarMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.WarnBeforeNewWITMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
@@ -89,7 +89,7 @@ namespace WITSynchronizer
             this.MainMenu.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Text;
             this.MainMenu.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.connectToTFSToolStripMenuItem,
-            this.pipoToolStripMenuItem,
+            this.toolStripSeparator3,
             this.FilterSimilarMenuItem,
             this.WarnBeforeNewWITMenuItem,
             this.toolStripSeparator1,
@@ -110,10 +110,10 @@ namespace WITSynchronizer
             this.connectToTFSToolStripMenuItem.Text = "&Connect To TFS";
             this.connectToTFSToolStripMenuItem.Click += new System.EventHandler(this.MainMenu_ConnectToTFS);
             // 
-            // pipoToolStripMenuItem
+            // toolStripSeparator3
             // 
-            this.pipoToolStripMenuItem.Name = "pipoToolStripMenuItem";
-            this.pipoToolStripMenuItem.Size = new System.Drawing.Size(225, 6);
+            this.toolStripSeparator3.Name = "toolStripSeparator3";
+            this.toolStripSeparator3.Size = new System.Drawing.Size(225, 6);
             // 
             // FilterSimilarMenuItem
             // 
@@ -311,7 +311,7 @@ namespace WITSynchronizer
         private System.Windows.Forms.ToolStripDropDownButton MainMenu;
         private System.Windows.Forms.ToolStripMenuItem connectToTFSToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem FilterSimilarMenuItem;
-        private System.Windows.Forms.ToolStripSeparator pipoToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator3;
         private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
         private System.Windows.Forms.ToolStripMenuItem synchronizeToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem WarnBeforeNewWITMenuItem;
