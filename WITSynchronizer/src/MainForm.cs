@@ -454,25 +454,25 @@ namespace WITSynchronizer
         /// Unchecks all the items in the treeview control.
         /// </summary>
         /// <param name="treeview">The treeview.</param>
-        private void UncheckedTreeView(TreeView treeview)
+        private void UncheckTreeView(TreeView treeview)
         {
             foreach (TreeNode n in treeview.Nodes)
             {
-                this._UncheckTreeView(n);
+                this.UncheckTreeNode(n);
             }
         }
 
         /// <summary>
-        /// Unchecks all the items in the treeview control.
+        /// Unchecks the node and all the nodes below it.
         /// </summary>
         /// <param name="node">The node.</param>
-        private void _UncheckTreeView(TreeNode node)
+        private void UncheckTreeNode(TreeNode node)
         {
             node.Checked = false;
 
             foreach (TreeNode n in node.Nodes)
             {
-                this._UncheckTreeView(n);
+                this.UncheckTreeNode(n);
             }
         }
 
@@ -747,7 +747,7 @@ namespace WITSynchronizer
             // stay set so the sync can be run again.
             pt.Upload(TFS, true);
             this.UpdateStatusText("Process Template uploaded!");
-            this.UncheckedTreeView(this.RightTreeView);
+            this.UncheckTreeView(this.RightTreeView);
         }
 
         /// <summary>
@@ -765,7 +765,7 @@ namespace WITSynchronizer
 
             this.UpdateTeamProject(tpname, ptname);
 
-            this.UncheckedTreeView(this.RightTreeView);
+            this.UncheckTreeView(this.RightTreeView);
         }
 
         /// <summary>
@@ -793,8 +793,8 @@ namespace WITSynchronizer
                 }
             }
 
-            this.UncheckedTreeView(this.LeftTreeView);
-            this.UncheckedTreeView(this.RightTreeView);
+            this.UncheckTreeView(this.LeftTreeView);
+            this.UncheckTreeView(this.RightTreeView);
         }
 
         /// <summary>
